@@ -334,7 +334,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             // the selection picker.
             if (this.dataGridView1.CurrentCell.OwningColumn.Name != "description")
             {
-                Panel parentControl = e.Control.Parent as Panel;
+                // Mono's grid has no editing panel; its editing control then holds the new controls.
+                Control parentControl = e.Control.Parent == this.dataGridView1 ? e.Control : e.Control.Parent as Panel;
                 if (parentControl != null)
                 {
                     // The panel's existing editor is removed first; without this the standard text
@@ -371,6 +372,11 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                     parentControl.Controls.Add(this._txtCellEdit);
                 }
             }
+            else if (e.Control.Parent == this.dataGridView1)
+            {
+                // Without an editing panel only the text box and button of a file column are removed.
+                e.Control.Controls.Clear();
+            }
             else
             {
                 // Restores the editor captured earlier, because the panel may still hold the text
@@ -392,6 +398,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             // The value is written, then ended and committed, so it survives leaving the cell
             // without further user action.
             this.dataGridView1.CurrentCell.Value = ((TextBox)sender).Text;
+            // Mono's EndEdit writes the editing control's text into the cell, so it gets the value too.
+            this.dataGridView1.EditingControl.Text = ((TextBox)sender).Text;
 
             {
                 object obj = this.dataGridView1.CurrentCell.Value;
@@ -423,7 +431,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                 // Setting the text box below fires TextChanged, which writes the full path into
                 // the current cell.
                 string currentpath = openfile.FileName; // Full path
-                string path = openfile.FileName.Substring(0, openfile.FileName.LastIndexOf('\\')); // Directory Path
+                string path = openfile.FileName.Substring(0, openfile.FileName.LastIndexOfAny(new[] { '\\', '/' })); // Directory Path
 
                 try
                 {
