@@ -83,3 +83,14 @@ namespace LANNOLOR.Amelia.ProjectLoaderPFS.Interface.Service
         public string DBType { get; set; }
     }
 }
+
+namespace LANNOLOR.Amelia.Infrastructure.Interface.Constants
+{
+    /// <summary>
+    /// The names under which the shell registers its workspaces.
+    /// </summary>
+    public static class WorkspaceNames
+    {
+        public const string DockWorkspace = "DockWorkspace";
+    }
+}

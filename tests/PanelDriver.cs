@@ -6,11 +6,12 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
     using System.Reflection;
     using System.Windows.Forms;
     using CABDevExpress.Workspaces;
+    using LANNOLOR.Amelia.Infrastructure.Interface.Constants;
     using Microsoft.Practices.CompositeUI;
     using Xunit;
 
     /// <summary>
-    /// Opens the panel in a floating window as the host does, and drives it as a user would:
+    /// Opens the panel through its module in a floating window as the host does, and drives it as a user would:
     /// buttons are clicked, and the modal windows that they open are answered from a timer.
     /// </summary>
     internal sealed class PanelDriver : IDisposable
@@ -18,8 +19,9 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
         public PanelDriver()
         {
             this.WorkItem = new WorkItem();
-            this.Form = this.WorkItem.SmartParts.AddNew<BatchManagerForm>("BatchManager");
-            new DockManagerWorkspace(null).Show(this.Form);
+            this.WorkItem.Workspaces.Add(new DockManagerWorkspace(null), WorkspaceNames.DockWorkspace);
+            new BatchManagerModule(this.WorkItem).Load();
+            this.Form = (BatchManagerForm)this.WorkItem.SmartParts.Get("BatchManager");
             this.Grid = this.Find<DataGridView>("dataGridView1");
         }
 

@@ -18,16 +18,17 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
     public class PanelTests
     {
         [Fact]
-        public void PanelAsksToFloatAsBatchManager()
+        public void ModuleShowsThePanelFloatingAsBatchManager()
         {
             using (var panel = new PanelDriver())
             {
-                var info = (DockManagerSmartPartInfo)panel.Form.GetSmartPartInfo(typeof(DockManagerSmartPartInfo));
+                Form window = panel.Form.FindForm();
 
-                Assert.Equal("Batch manager", info.Title);
-                Assert.Equal(DockingStyle.Float, info.Dock);
-                Assert.Equal(new Size(600, 400), info.FloatSize);
-                Assert.Equal(new Point(100, 100), info.FloatLocation);
+                Assert.Equal("Batch manager", window.Text);
+                Assert.Equal(new Point(100, 100), window.Location);
+                Assert.Equal(new Size(600, 400), window.Size);
+                Assert.True(window.Visible);
+                Assert.Equal(DockingStyle.Float, ((DockManagerSmartPartInfo)panel.Form.GetSmartPartInfo(typeof(DockManagerSmartPartInfo))).Dock);
                 Assert.Null(panel.Form.GetSmartPartInfo(typeof(object)));
             }
         }
