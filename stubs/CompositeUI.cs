@@ -215,9 +215,7 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 {
     public enum PublicationScope
     {
-        Global,
-        WorkItem,
-        Descendants
+        Global
     }
 }
 
