@@ -86,6 +86,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             // The presenter is told the view is ready before Startup runs.
             this._presenter.OnViewReady();
             this._presenter.Startup();
+            base.OnLoad(e);
         }
 
         #endregion
@@ -488,11 +489,10 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                         if (File.Exists(configFile))
                         {
                             // A leading ".\" is removed to make the path relative to the working
-                            // directory. Replace removes every occurrence in the path, not only
-                            // the first.
+                            // directory; later segments such as "..\" stay as they are.
                             if (configFile.StartsWith(@".\"))
                             {
-                                configFile = configFile.Replace(@".\", "");
+                                configFile = configFile.Substring(2);
                             }
 
                             string batchType = "";
