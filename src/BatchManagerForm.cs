@@ -110,8 +110,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                 string currentpath = openfile.FileName;
 
                 // The reader is opened before the try, so a failure to open the file leaves the
-                // cursor unchanged. Deserialize errors are not caught here; the finally block
-                // still closes the reader and restores the cursor.
+                // cursor unchanged. Deserialize errors are shown in an error box and keep the
+                // current rows; the finally block still closes the reader and restores the cursor.
                 TextReader textReader = new StreamReader(currentpath, Encoding.UTF8);
 
                 try
@@ -140,6 +140,11 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                         this.chkCreateResultSelection.Checked = config.ResultSelection;
                         this.txtBatchResultSelection.Text = config.ResultSelectionText;
                     }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(
+                        ex.Message, Properties.Resources.BatchManagerForm_btnBatchSave_Click_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 finally
                 {

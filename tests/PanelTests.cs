@@ -103,6 +103,10 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
                     Assert.Equal(new object[] { null, null, "last" }, new[] { panel.Cell(1, "configfile"), panel.Cell(1, "selectfile"), panel.Cell(1, "description") });
                     Assert.True(panel.Find<CheckBox>("chkCreateResultSelection").Checked);
                     Assert.Equal("result", panel.Find<TextBox>("txtBatchResultSelection").Text);
+
+                    File.WriteAllText(path, "not xml");
+                    panel.Click("btnBatchLoad", PanelDriver.FileName(path), PanelDriver.MessageBox(text => Assert.Contains("XML", text)));
+                    Assert.Equal("a.xml", panel.Cell(0, "configfile"));
                 }
             }
             finally
