@@ -514,10 +514,12 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                                 batchType = reader.Name;
                             }
 
+                            // The row's selection ID, if any, becomes the area of a simplification job.
                             string selectionID = row.Cells["selectfile"].Value as string;
+                            SimplificationParameter newSimplificationParam = null;
                             if (!string.IsNullOrEmpty(selectionID))
                             {
-                                SimplificationParameter newSimplificationParam = new SimplificationParameter();
+                                newSimplificationParam = new SimplificationParameter();
                                 newSimplificationParam.SelectionID = selectionID;
                                 newSimplificationParam.areatype = 5;
                             }
@@ -534,6 +536,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                                             (SimplificationParameters)
 
                                             ParameterUtil.loadUserConfig(new SimplificationParameters(), configFile);
+
+                                        param.Area = newSimplificationParam ?? param.Area;
 
                                         new LANNOLOR.Amelia.Tools.SimplificationEngine.SimplificationEngine(this._presenter.WorkItem, param, false);
                                         break;
@@ -663,7 +667,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                                             ParameterUtil.loadUserConfig(new DelineationParameters(), configFile);
 
 #pragma warning restore 642
-                                        new LANNOLOR.Amelia.Tools.DelineationEngine.DelineationEngine(this._presenter.WorkItem);
+                                        new LANNOLOR.Amelia.Tools.DelineationEngine.DelineationEngine(this._presenter.WorkItem, param, false);
                                         break;
                                     }
 
@@ -683,10 +687,13 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                                     }
                             }
                         }
+                        else
+                        {
+                            // A missing settings file is an error of this row; it stays unmarked.
+                            throw new FileNotFoundException(string.Format("Could not find file '{0}'.", configFile), configFile);
+                        }
 
-                        // Grey marks a row reached without an exception. This includes rows whose
-                        // settings file does not exist, since the existence check sits inside the
-                        // same try.
+                        // Grey marks a row reached without an exception.
                         row.DefaultCellStyle.BackColor = Color.LightGray;
                     }
                     catch (Exception ex)

@@ -30,6 +30,10 @@ namespace LANNOLOR.Amelia.Tools.SimplificationEngine
 
     public class SimplificationParameters
     {
+        /// <summary>
+        /// The area to simplify; null when the settings file names none.
+        /// </summary>
+        public SimplificationParameter Area;
     }
 
     public class SimplificationParameter
@@ -42,7 +46,8 @@ namespace LANNOLOR.Amelia.Tools.SimplificationEngine
     {
         public SimplificationEngine(WorkItem workItem, SimplificationParameters parameters, bool interactive)
         {
-            Console.WriteLine("SimplificationEngine({0}, {1})", parameters.GetType().Name, interactive);
+            string area = parameters.Area == null ? "none" : parameters.Area.areatype + " " + parameters.Area.SelectionID;
+            Console.WriteLine("SimplificationEngine(area: {0}, {1})", area, interactive);
         }
     }
 }
@@ -76,9 +81,9 @@ namespace LANNOLOR.Amelia.Tools.DelineationEngine
 
     public class DelineationEngine
     {
-        public DelineationEngine(WorkItem workItem)
+        public DelineationEngine(WorkItem workItem, DelineationParameters parameters, bool interactive)
         {
-            Console.WriteLine("DelineationEngine()");
+            Console.WriteLine("DelineationEngine({0}, {1})", parameters.GetType().Name, interactive);
         }
     }
 }

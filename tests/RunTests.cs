@@ -32,7 +32,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
         [Fact]
         public void EachKindOfJobReachesItsTool()
         {
-            this.AddJob(new SimplificationParameters());
+            this.AddJob(new SimplificationParameters(), "S1");
             this.AddJob(new ConnectionParameters { netWorkType = 1, maxDistance = 2.5, ConnectionType = 3, maxDiameter = 0.4, itemString = "pipes" });
             this.AddJob(new ProcessingParameters { indcludeHydro = true, meanVelocity = 1.5, iniLoss = 0.2, reducFactor = 0.9, fixedCurve = true, timeCurve = "A" });
             this.AddJob(new InterpolationToolParameters());
@@ -41,8 +41,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
             string output = this.Run();
 
             Assert.Equal(
-                "SimplificationEngine(SimplificationParameters, False)\n" + "geocode(1, 2.5, 3, 0.4, pipes)\n"
-                + "CalculateMOUSEHydrology(1.5, 0.2, 0.9, True, A)\n" + "InterpolationEngine(InterpolationToolParameters, False)\n" + "DelineationEngine()\n",
+                "SimplificationEngine(area: 5 S1, False)\n" + "geocode(1, 2.5, 3, 0.4, pipes)\n"
+                + "CalculateMOUSEHydrology(1.5, 0.2, 0.9, True, A)\n" + "InterpolationEngine(InterpolationToolParameters, False)\n" + "DelineationEngine(DelineationParameters, False)\n",
                 output);
             Assert.All(this.Greyed(), Assert.True);
         }
@@ -83,10 +83,10 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
 
             string output = this.Run(
                 PanelDriver.MessageBox(text => Assert.Equal("This job is not supported by this batch executer", text)),
-                PanelDriver.MessageBox(text => Assert.Equal(3, text.Split('\\').Length)));
+                PanelDriver.MessageBox(text => Assert.Contains("missing.xml", text.Split('\\')[2])));
 
-            Assert.Equal("DelineationEngine()\n", output);
-            Assert.Equal(new[] { false, false, false, true, true, true }, this.Greyed());
+            Assert.Equal("DelineationEngine(DelineationParameters, False)\n", output);
+            Assert.Equal(new[] { false, false, false, false, true, true }, this.Greyed());
         }
 
         public void Dispose()
@@ -112,7 +112,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
             return table;
         }
 
-        private void AddJob(object parameters)
+        private void AddJob(object parameters, string selectionID = null)
         {
             string path = Path.Combine(this._folder, this._panel.Grid.RowCount + ".xml");
             using (var writer = new StreamWriter(path))
@@ -120,7 +120,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager.Tests
                 new XmlSerializer(parameters.GetType()).Serialize(writer, parameters);
             }
 
-            this._panel.Grid.Rows.Add(path);
+            this._panel.Grid.Rows.Add(path, selectionID);
         }
 
         private void AddFile(string name, string text)
