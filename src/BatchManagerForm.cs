@@ -407,10 +407,6 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             // Mono's EndEdit writes the editing control's text into the cell, so it gets the value too.
             this.dataGridView1.EditingControl.Text = ((TextBox)sender).Text;
 
-            {
-                object obj = this.dataGridView1.CurrentCell.Value;
-            }
-
             this.dataGridView1.EndEdit();
             this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
 
@@ -434,11 +430,6 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             // Activate the dialog return value for new file name
             if (openfile.ShowDialog() == DialogResult.OK)
             {
-                // Setting the text box below fires TextChanged, which writes the full path into
-                // the current cell.
-                string currentpath = openfile.FileName; // Full path
-                string path = openfile.FileName.Substring(0, openfile.FileName.LastIndexOfAny(new[] { '\\', '/' })); // Directory Path
-
                 try
                 {
                     // Assigning the text fires TextChanged, which writes the full path into the
@@ -455,17 +446,15 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
 
         private void selectfileBtn_Click(object sender, EventArgs e)
         {
+            // The selection picker lists rows of the "m_Selection" table keyed by
+            // "SelectionID".
+            IMUTable selectionTable = this._presenter.WorkItem.Services.Get<IDataTableContainer>()["m_Selection"];
+            using (var selectionSelect = new IDSelectionForm(selectionTable, "SelectionID"))
             {
-                // The selection picker lists rows of the "m_Selection" table keyed by
-                // "SelectionID".
-                IMUTable selectionTable = this._presenter.WorkItem.Services.Get<IDataTableContainer>()["m_Selection"];
-                using (var selectionSelect = new IDSelectionForm(selectionTable, "SelectionID"))
-                {
-                    selectionSelect.ShowDialog(this);
-                    // The picked ID is assigned whatever the dialog result is. Through TextChanged
-                    // this also overwrites the cell.
-                    this._txtCellEdit.Text = selectionSelect.SelectedID;
-                }
+                selectionSelect.ShowDialog(this);
+                // The picked ID is assigned whatever the dialog result is. Through TextChanged
+                // this also overwrites the cell.
+                this._txtCellEdit.Text = selectionSelect.SelectedID;
             }
         }
 
@@ -545,7 +534,6 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
 
                                 case "ConnectionParameters":
                                     {
-#pragma warning disable 642
                                         var param =
 
                                             (ConnectionParameters)
@@ -557,13 +545,11 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
 
                                             this._presenter.WorkItem, param.netWorkType, param.maxDistance, param.ConnectionType, param.maxDiameter, param.itemString);
 
-#pragma warning restore 642
                                         break;
                                     }
 
                                 case "ProcessingParameters":
                                     {
-#pragma warning disable 642
                                         var param =
 
                                             (ProcessingParameters)
@@ -642,7 +628,6 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                                         }
 
                                         break;
-#pragma warning restore 642
                                     }
 
                                 case "InterpolationToolParameters":
@@ -659,14 +644,12 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
 
                                 case "DelineationParameters":
                                     {
-#pragma warning disable 642
                                         var param =
 
                                             (DelineationParameters)
 
                                             ParameterUtil.loadUserConfig(new DelineationParameters(), configFile);
 
-#pragma warning restore 642
                                         new LANNOLOR.Amelia.Tools.DelineationEngine.DelineationEngine(this._presenter.WorkItem, param, false);
                                         break;
                                     }
