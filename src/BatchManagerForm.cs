@@ -30,7 +30,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
     {
         #region Private Fields
 
-        private Control _orignalEditControl;
+        private Control _originalEditControl;
         private TextBox _txtCellEdit;
 
         #endregion
@@ -330,9 +330,9 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
         {
             // The grid's own editing control is captured on first use, so the description column
             // can put it back after the file columns have replaced it.
-            if (this._orignalEditControl == null)
+            if (this._originalEditControl == null)
             {
-                this._orignalEditControl = this.dataGridView1.EditingControl;
+                this._originalEditControl = this.dataGridView1.EditingControl;
             }
 
             // The settings-file and selection columns get a read-only text box plus a browse
@@ -388,8 +388,8 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
                 // Restores the editor captured earlier, because the panel may still hold the text
                 // box and button from a file column.
                 this.dataGridView1.EditingPanel.Controls.Clear();
-                this._orignalEditControl.Dock = DockStyle.Fill;
-                this.dataGridView1.EditingPanel.Controls.Add(this._orignalEditControl);
+                this._originalEditControl.Dock = DockStyle.Fill;
+                this.dataGridView1.EditingPanel.Controls.Add(this._originalEditControl);
             }
         }
 

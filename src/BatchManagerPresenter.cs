@@ -83,7 +83,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
 
         private string ProcessFilePath(string filePath)
         {
-            string projectFolder = GetProjetFolder();
+            string projectFolder = GetProjectFolder();
 
             string outFile = filePath;
             // A null folder returns the path unchanged.
@@ -105,7 +105,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             return outFile;
         }
 
-        private string GetProjetFolder()
+        private string GetProjectFolder()
         {
             return "";
         }
