@@ -42,7 +42,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.InitializeComponent();
             this.btnBatchSave.Text = Properties.Resources.BatchManagerForm_Save;
             this.chkCreateResultSelection.Text = Properties.Resources.BatchManagerForm_Create_result_selection;
-            this.label122.Text = Properties.Resources.BatchManagerForm_Batch_Run;
+            this.lblBatchRun.Text = Properties.Resources.BatchManagerForm_Batch_Run;
             this.btnBatchLoad.Text = Properties.Resources.BatchManagerForm_Load;
             this.btnBatchRun.Text = Properties.Resources.BatchManagerForm_Run;
             this.configfile.HeaderText = Properties.Resources.BatchManagerForm_Configuration_File;
@@ -728,7 +728,7 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.btnUp = new System.Windows.Forms.Button();
             this.btnInsert = new System.Windows.Forms.Button();
             this.btnBatchSave = new System.Windows.Forms.Button();
-            this.groupBox20 = new System.Windows.Forms.GroupBox();
+            this.grpBatchRows = new System.Windows.Forms.GroupBox();
             this.btnDelete = new System.Windows.Forms.Button();
             this.dataGridView1 = new System.Windows.Forms.DataGridView();
             this.configfile = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -736,10 +736,10 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.description = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.txtBatchResultSelection = new System.Windows.Forms.TextBox();
             this.chkCreateResultSelection = new System.Windows.Forms.CheckBox();
-            this.label122 = new System.Windows.Forms.Label();
+            this.lblBatchRun = new System.Windows.Forms.Label();
             this.btnBatchLoad = new System.Windows.Forms.Button();
             this.btnBatchRun = new System.Windows.Forms.Button();
-            this.groupBox20.SuspendLayout();
+            this.grpBatchRows.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -793,23 +793,23 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.btnBatchSave.UseVisualStyleBackColor = true;
             this.btnBatchSave.Click += new System.EventHandler(this.btnBatchSave_Click);
             // 
-            // groupBox20
+            // grpBatchRows
             // 
-            this.groupBox20.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.grpBatchRows.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.groupBox20.Controls.Add(this.btnDown);
-            this.groupBox20.Controls.Add(this.btnUp);
-            this.groupBox20.Controls.Add(this.btnInsert);
-            this.groupBox20.Controls.Add(this.btnDelete);
-            this.groupBox20.Controls.Add(this.dataGridView1);
-            this.groupBox20.Controls.Add(this.txtBatchResultSelection);
-            this.groupBox20.Controls.Add(this.chkCreateResultSelection);
-            this.groupBox20.Location = new System.Drawing.Point(31, 60);
-            this.groupBox20.Name = "groupBox20";
-            this.groupBox20.Size = new System.Drawing.Size(494, 221);
-            this.groupBox20.TabIndex = 22;
-            this.groupBox20.TabStop = false;
+            this.grpBatchRows.Controls.Add(this.btnDown);
+            this.grpBatchRows.Controls.Add(this.btnUp);
+            this.grpBatchRows.Controls.Add(this.btnInsert);
+            this.grpBatchRows.Controls.Add(this.btnDelete);
+            this.grpBatchRows.Controls.Add(this.dataGridView1);
+            this.grpBatchRows.Controls.Add(this.txtBatchResultSelection);
+            this.grpBatchRows.Controls.Add(this.chkCreateResultSelection);
+            this.grpBatchRows.Location = new System.Drawing.Point(31, 60);
+            this.grpBatchRows.Name = "grpBatchRows";
+            this.grpBatchRows.Size = new System.Drawing.Size(494, 221);
+            this.grpBatchRows.TabIndex = 22;
+            this.grpBatchRows.TabStop = false;
             // 
             // btnDelete
             // 
@@ -894,16 +894,16 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.chkCreateResultSelection.Visible = false;
             this.chkCreateResultSelection.CheckedChanged += new System.EventHandler(this.chkCreateResultSelection_CheckedChanged);
             // 
-            // label122
+            // lblBatchRun
             // 
-            this.label122.BackColor = System.Drawing.SystemColors.Control;
-            this.label122.Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label122.Location = new System.Drawing.Point(29, 12);
-            this.label122.Name = "label122";
-            this.label122.Size = new System.Drawing.Size(469, 38);
-            this.label122.TabIndex = 21;
-            this.label122.Text = "Batch Run";
-            this.label122.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblBatchRun.BackColor = System.Drawing.SystemColors.Control;
+            this.lblBatchRun.Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblBatchRun.Location = new System.Drawing.Point(29, 12);
+            this.lblBatchRun.Name = "lblBatchRun";
+            this.lblBatchRun.Size = new System.Drawing.Size(469, 38);
+            this.lblBatchRun.TabIndex = 21;
+            this.lblBatchRun.Text = "Batch Run";
+            this.lblBatchRun.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // btnBatchLoad
             // 
@@ -933,13 +933,13 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.btnBatchRun);
             this.Controls.Add(this.btnBatchSave);
-            this.Controls.Add(this.groupBox20);
-            this.Controls.Add(this.label122);
+            this.Controls.Add(this.grpBatchRows);
+            this.Controls.Add(this.lblBatchRun);
             this.Controls.Add(this.btnBatchLoad);
             this.Name = "BatchManagerForm";
             this.Size = new System.Drawing.Size(556, 360);
-            this.groupBox20.ResumeLayout(false);
-            this.groupBox20.PerformLayout();
+            this.grpBatchRows.ResumeLayout(false);
+            this.grpBatchRows.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.ResumeLayout(false);
 
@@ -953,12 +953,12 @@ namespace LANNOLOR.Amelia.Tools.BatchManager
         private Button btnUp;
         private Button btnInsert;
         private Button btnBatchSave;
-        private GroupBox groupBox20;
+        private GroupBox grpBatchRows;
         private Button btnDelete;
         private DataGridView dataGridView1;
         private TextBox txtBatchResultSelection;
         private CheckBox chkCreateResultSelection;
-        private Label label122;
+        private Label lblBatchRun;
         private Button btnBatchLoad;
         private Button btnBatchRun;
         private DataGridViewTextBoxColumn configfile;
